@@ -16,7 +16,7 @@ public class Grabber : MonoBehaviour
     void Update()
     {
         // The drag plane sits at height plus half the grabbed object's height, so it is rebuilt
-        // every frame as objectHeight changes on grab and release.
+        // every frame, and on grab once objectHeight is set.
         xzPlane = new Plane(Vector3.up, Vector3.up * (height + objectHeight));
         //if mouse button is pressed
         if (Input.GetMouseButtonDown(0)) {
@@ -47,6 +47,7 @@ public class Grabber : MonoBehaviour
                 gop = grabbedObject.GetComponent<Pickable>();
                 // This assumes whatever the Food or Plate ray hits carries a Pickable component.
                 gop.grabbed = true;
+                xzPlane = new Plane(Vector3.up, Vector3.up * (height + objectHeight));
                 //calculate offset of object on y plane
                 float distanceToPlane;
                 if (xzPlane.Raycast(mouseDir, out distanceToPlane))

@@ -49,6 +49,12 @@ public class JobTests
         Input.SetMouseButton(false);
         Frames(1);
         Assert.False(loaf.GetComponent<Rigidbody>().isKinematic);
+        // A bare click does not sink the piece.
+        Input.SetMouseButton(true);
+        Frames(1, 1, -1);
+        Input.SetMouseButton(false);
+        Frames(10);
+        Near(1, 1.3f, -1, loaf.position);
     }
 
     [Fact]
