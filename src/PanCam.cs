@@ -81,10 +81,8 @@ public class PanCam : MonoBehaviour
     //set current cam on trigger enter
     void OnTriggerEnter(Collider c)
     {
-        // CurrentCam becomes null if the entered collider has no virtual camera, and Update then
-        // sets priority on it.
         CinemachineVirtualCamera tempC = c.GetComponent<CinemachineVirtualCamera>();
-        CurrentCam = tempC;
+        if (tempC != null) CurrentCam = tempC;
     }
 
     //reset cam on trigger exit

@@ -128,6 +128,7 @@ public class JobTests
     [Fact]
     public void ZoneTriggerGivesTheViewToItsCamera()
     {
+        Box("No Camera", null, -8, 5, -6, 1, 1).GetComponent<Collider>().isTrigger = true;
         Frames(160, -8, 0);
         Frames(1);
         Assert.Equal("Zone Camera", View().name);
