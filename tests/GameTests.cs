@@ -7,10 +7,10 @@ using static Scene;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Each test builds the start's scene and plays the player's input through the frame loop.
-public class JobTests
+// Each test builds the example's scene and plays the player's input through the frame loop.
+public class GameTests
 {
-    public JobTests() => Build();
+    public GameTests() => Build();
 
     static Transform Piece(string name) => GameObject.Find(name).transform;
 
