@@ -1,4 +1,4 @@
-// The start. Unity's scene and the player can't be had here, so this builds the scene in code and
+// Unity's scene and the player can't be had here, so this builds the scene in code and
 // plays the player's input from standard input, one line a frame (see README).
 using System;
 using System.Globalization;
